@@ -1,6 +1,5 @@
 using KBVault.DAL.Entities;
 using KBVault.DAL.Repository;
-using KBVault.Web.Infrastructure.Security;
 using System;
 
 namespace KBVault.Web.Public

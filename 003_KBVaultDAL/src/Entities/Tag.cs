@@ -1,0 +1,7 @@
+namespace KBVault.DAL.Entities
+{
+    public class Tag
+    {
+        public string Name { get; set; }
+    }
+}

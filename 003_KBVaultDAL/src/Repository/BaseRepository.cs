@@ -1,0 +1,9 @@
+using NLog;
+
+namespace KBVault.DAL.Repository
+{
+    public class BaseRepository
+    {
+        protected static Logger Log = LogManager.GetCurrentClassLogger();
+    }
+}
