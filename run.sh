@@ -31,6 +31,10 @@ SQL
 site_start() {
   fastcgi-mono-server4 /applications=/:"$ROOT/004_KBVaultWebPublic/src" /socket=tcp:127.0.0.1:9000 > "$RUN/fastcgi.log" 2>&1 &
   echo $! > "$RUN/fastcgi.pid"
+  for _ in $(seq 30); do
+    (echo > /dev/tcp/127.0.0.1/9000) 2> /dev/null && break
+    sleep 1
+  done
   nginx -p "$ROOT" -c 004_KBVaultWebPublic/nginx.conf -e .run/nginx-error.log
 }
 
