@@ -45,10 +45,13 @@ start() {
 }
 
 stop() {
-  [ -f "$RUN/nginx.pid" ] && kill "$(cat "$RUN/nginx.pid")" || true
-  [ -f "$RUN/fastcgi.pid" ] && kill "$(cat "$RUN/fastcgi.pid")" || true
-  [ -f "$RUN/mysqld.pid" ] && kill "$(cat "$RUN/mysqld.pid")" || true
-  rm -f "$RUN"/*.pid
+  for name in nginx fastcgi mysqld; do
+    [ -f "$RUN/$name.pid" ] || continue
+    pid=$(cat "$RUN/$name.pid")
+    kill "$pid" 2> /dev/null || true
+    while kill -0 "$pid" 2> /dev/null; do sleep 1; done
+    rm -f "$RUN/$name.pid"
+  done
 }
 
 case "${1:-}" in
