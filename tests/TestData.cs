@@ -3,7 +3,7 @@ using KBVault.DAL.Entities;
 using Solletix.Db;
 using Xunit;
 
-// MySqlDb shares one connection between all callers, so the tests run one at a time.
+// The connection test counts on no other query running beside it, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace KBVault.Tests

@@ -14,9 +14,10 @@ namespace Solletix.Db
     public class MySqlDb
     {
         /// <summary>
-        /// One connection shared by every call; each Connect replaces it with a new instance built
+        /// One connection for each thread's calls; each Connect replaces it with a new instance built
         /// from configuration.
         /// </summary>
+        [ThreadStatic]
         static MySqlConnection connection = null;
 
         private static Logger Log = LogManager.GetCurrentClassLogger();
@@ -76,15 +77,17 @@ namespace Solletix.Db
                     dataTable.Columns.Add(dataReader.GetName(i));
                 }
                 dataTable.Load(dataReader);
-                // The connection is closed only on success; failures are logged and rethrown
-                // unchanged.
-                Disconnect();
                 return dataTable;
             }
             catch (Exception ex)
             {
+                // Failures are logged and rethrown unchanged; the connection is closed either way.
                 Log.Error(ex.Message);
                 throw;
+            }
+            finally
+            {
+                Disconnect();
             }
         }
 
@@ -106,15 +109,16 @@ namespace Solletix.Db
                         command.Parameters.Add(param);
                 }
                 command.ExecuteNonQuery();
-                Disconnect();
-                // LastInsertedId is still readable after the connection is closed, because it is
-                // held by the command.
                 return command.LastInsertedId;
             }
             catch (Exception ex)
             {
                 Log.Error(ex.Message);
                 throw;
+            }
+            finally
+            {
+                Disconnect();
             }
         }
 
@@ -133,12 +137,15 @@ namespace Solletix.Db
                         command.Parameters.Add(param);
                 }
                 command.ExecuteNonQuery();
-                Disconnect();
             }
             catch (Exception ex)
             {
                 Log.Error(ex.Message);
                 throw;
+            }
+            finally
+            {
+                Disconnect();
             }
         }
         #endregion
@@ -307,6 +314,8 @@ namespace Solletix.Db
 
             MysqlParameterCollection queryParams = new MysqlParameterCollection();
             string whereParameters = CreateWhereParameterString(columns, ref queryParams);
+            if (String.IsNullOrEmpty(whereParameters))
+                throw new ArgumentNullException("WhereParameters");
 
             string query = String.Format(sqlTemplate, obj.GetMySqlTableName(), whereParameters);
             DataTable dataTable = Select(query, queryParams);

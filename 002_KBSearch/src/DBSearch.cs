@@ -96,7 +96,7 @@ namespace KBSearch
 
                 foreach (var term in searchTerms)
                 {
-                    query += term + "* ";
+                    query += term + " ";
                 }
                 var prms = new MysqlParameterCollection();
                 prms.Add("SearchPhrase", query);
