@@ -24,18 +24,18 @@ CREATE DATABASE IF NOT EXISTS kbvault;
 CREATE USER IF NOT EXISTS 'kbvault'@'127.0.0.1' IDENTIFIED BY 'kbvault';
 GRANT ALL ON kbvault.* TO 'kbvault'@'127.0.0.1';
 USE kbvault;
-SOURCE $ROOT/003_KBVaultDAL/schema.sql;
+SOURCE $ROOT/KBVault.DAL/schema.sql;
 SQL
 }
 
 site_start() {
-  fastcgi-mono-server4 /applications=/:"$ROOT/004_KBVaultWebPublic/src" /socket=tcp:127.0.0.1:9000 > "$RUN/fastcgi.log" 2>&1 &
+  fastcgi-mono-server4 /applications=/:"$ROOT/KBVault.Web.Public/src" /socket=tcp:127.0.0.1:9000 > "$RUN/fastcgi.log" 2>&1 &
   echo $! > "$RUN/fastcgi.pid"
   for _ in $(seq 30); do
     (echo > /dev/tcp/127.0.0.1/9000) 2> /dev/null && break
     sleep 1
   done
-  nginx -p "$ROOT" -c 004_KBVaultWebPublic/nginx.conf -e .run/nginx-error.log
+  nginx -p "$ROOT" -c KBVault.Web.Public/nginx.conf -e .run/nginx-error.log
 }
 
 start() {
