@@ -16,7 +16,7 @@ namespace KBVault.Tests
         {
             string name = TestData.UniqueWord("user");
             User b = UserRepository.Create("b" + name, "secret", 1, "Bea", "Brown", "bea@example.org");
-            User a = UserRepository.Create("a" + name, "secret", 10);
+            User a = UserRepository.Create("a" + name, "secret", (int)UserLevel.Admin);
 
             User read = UserRepository.Get(b.Id);
             Assert.Equal("b" + name, read.UserName);

@@ -87,9 +87,8 @@ namespace KBSearch
             var resultList = new List<SpiderResult>();
             try
             {
-                // This is the row offset for LIMIT, not a page number: page 3 with a page size of
-                // 10 gives offset 20.
-                var PageNumber = (page - 1) * PagingSize;
+                // The row offset for LIMIT: page 3 with a page size of 10 gives offset 20.
+                var rowOffset = (page - 1) * PagingSize;
 
                 var searchTerms = this.SearchQuery.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries).ToList();
                 string query = "";
@@ -103,7 +102,7 @@ namespace KBSearch
 
                 // LIMIT takes the offset and size through string.Format because both are ints; the
                 // search phrase stays a bound parameter.
-                var contentTable = MySqlDb.Select(string.Format(searchSql, PageNumber, PagingSize), prms);
+                var contentTable = MySqlDb.Select(string.Format(searchSql, rowOffset, PagingSize), prms);
                 if (contentTable.Rows.Count > 0)
                 {
                     foreach (DataRow item in contentTable.Rows)

@@ -111,12 +111,12 @@ namespace KBVault.DAL.Repository
             }
         }
 
-        public static void Delete(long Id)
+        public static void Delete(long id)
         {
             try
             {
                 MysqlParameterCollection parms = new MysqlParameterCollection();
-                parms.Add("Id", Id);
+                parms.Add("Id", id);
 
                 MySqlDb.ExecuteQuery(DeleteCommand, parms);
             }
@@ -162,7 +162,7 @@ namespace KBVault.DAL.Repository
         {
             try
             {
-                DataTable dt = MySqlDb.Select(ListCommand, (MysqlParameterCollection)null);
+                DataTable dt = MySqlDb.Select(ListCommand, null);
                 List<User> usersList = new List<User>();
                 foreach (DataRow row in dt.Rows)
                 {
@@ -209,7 +209,7 @@ namespace KBVault.DAL.Repository
         {
             try
             {
-                MySqlDb.ExecuteQuery(LogoffAllUsersCommand, (MysqlParameterCollection)null);
+                MySqlDb.ExecuteQuery(LogoffAllUsersCommand, null);
             }
             catch (Exception ex)
             {

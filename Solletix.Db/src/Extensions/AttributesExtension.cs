@@ -40,9 +40,9 @@ namespace Solletix.Db.Extensions
         /// An empty result means the member is not mapped, and the column readers and writers skip
         /// it.
         /// </summary>
-        public static string GetMySqlColumnName(this MemberInfo type)
+        public static string GetMySqlColumnName(this MemberInfo member)
         {
-            object[] attributes = type.GetCustomAttributes(true);
+            object[] attributes = member.GetCustomAttributes(true);
             foreach (object attribute in attributes)
             {
                 MySqlFieldAttribute fieldAttribute = attribute as MySqlFieldAttribute;
@@ -58,32 +58,32 @@ namespace Solletix.Db.Extensions
         /// If several MySqlPrimaryKey attributes are present, the first one returned by reflection
         /// wins.
         /// </summary>
-        private static MySqlPrimaryKeyAttribute GetPrimaryKeyAttribute(this MemberInfo type)
+        private static MySqlPrimaryKeyAttribute GetPrimaryKeyAttribute(this MemberInfo member)
         {
-            object[] attributes = type.GetCustomAttributes(true);
+            object[] attributes = member.GetCustomAttributes(true);
             foreach (object attribute in attributes)
             {
-                MySqlPrimaryKeyAttribute PrimaryKeyAttribute = attribute as MySqlPrimaryKeyAttribute;
-                if (PrimaryKeyAttribute != null)
+                MySqlPrimaryKeyAttribute primaryKeyAttribute = attribute as MySqlPrimaryKeyAttribute;
+                if (primaryKeyAttribute != null)
                 {
-                    return PrimaryKeyAttribute;
+                    return primaryKeyAttribute;
                 }
             }
             return null;
         }
 
-        public static bool IsPrimaryKeyField(this MemberInfo type)
+        public static bool IsPrimaryKeyField(this MemberInfo member)
         {
-            return GetPrimaryKeyAttribute(type) != null;
+            return GetPrimaryKeyAttribute(member) != null;
         }
 
-        public static bool IgnoreOnUpdate(this MemberInfo type)
+        public static bool IgnoreOnUpdate(this MemberInfo member)
         {
-            object[] attributes = type.GetCustomAttributes(true);
+            object[] attributes = member.GetCustomAttributes(true);
             foreach (object attribute in attributes)
             {
-                MySqlIgnoreOnUpdate fieldAttribute = attribute as MySqlIgnoreOnUpdate;
-                if (fieldAttribute != null)
+                MySqlIgnoreOnUpdate ignoreAttribute = attribute as MySqlIgnoreOnUpdate;
+                if (ignoreAttribute != null)
                 {
                     return true;
                 }
@@ -95,10 +95,10 @@ namespace Solletix.Db.Extensions
         /// Auto-increment only counts on a primary key; without MySqlPrimaryKey the member is never
         /// treated as auto-increment.
         /// </summary>
-        public static bool IsAutoIncrementField(this MemberInfo type)
+        public static bool IsAutoIncrementField(this MemberInfo member)
         {
-            MySqlPrimaryKeyAttribute PrimaryKeyAttribute = GetPrimaryKeyAttribute(type);
-            return PrimaryKeyAttribute != null && PrimaryKeyAttribute.IsAutoIncrement;
+            MySqlPrimaryKeyAttribute primaryKeyAttribute = GetPrimaryKeyAttribute(member);
+            return primaryKeyAttribute != null && primaryKeyAttribute.IsAutoIncrement;
         }
 
         /// <summary>
@@ -112,20 +112,20 @@ namespace Solletix.Db.Extensions
             // DeclaredOnly limits the search to this exact type, so mapped properties must be
             // declared on the concrete class.
             MemberInfo[] memberinfo = obj.GetType().GetMembers(BindingFlags.Instance | BindingFlags.DeclaredOnly | BindingFlags.Public).Where(mx => mx.MemberType == MemberTypes.Property).ToArray();
-            foreach (var x in memberinfo)
+            foreach (var member in memberinfo)
             {
-                string field = x.GetMySqlColumnName();
+                string field = member.GetMySqlColumnName();
                 if (!string.IsNullOrEmpty(field))
                 {
                     // The value is read through TypeDescriptor under the property name, so the
                     // descriptor reflects the object's current state when this runs.
-                    PropertyDescriptor descriptor = TypeDescriptor.GetProperties(obj)[x.Name];
+                    PropertyDescriptor descriptor = TypeDescriptor.GetProperties(obj)[member.Name];
                     MysqlColumnDescriptor column = new MysqlColumnDescriptor() 
                     {
-                        IsAutoIncrement = x.IsAutoIncrementField(),
-                        IsPrimaryKey = x.IsPrimaryKeyField(),
-                        ColumnName = x.GetMySqlColumnName(),
-                        IgnoreOnUpdate = x.IgnoreOnUpdate(),
+                        IsAutoIncrement = member.IsAutoIncrementField(),
+                        IsPrimaryKey = member.IsPrimaryKeyField(),
+                        ColumnName = member.GetMySqlColumnName(),
+                        IgnoreOnUpdate = member.IgnoreOnUpdate(),
                         Value = descriptor.GetValue(obj)
                     };
                     list.Add(column);
@@ -151,10 +151,10 @@ namespace Solletix.Db.Extensions
         {
             if (row == null) throw new ArgumentNullException("row"); 
             MemberInfo[] memberinfo = obj.GetType().GetMembers(BindingFlags.Instance | BindingFlags.DeclaredOnly | BindingFlags.Public).Where(mx => mx.MemberType == MemberTypes.Property).ToArray();
-            foreach (var x in memberinfo)
+            foreach (var member in memberinfo)
             {
-                PropertyDescriptor descriptor = TypeDescriptor.GetProperties(obj)[x.Name];
-                string field = x.GetMySqlColumnName();
+                PropertyDescriptor descriptor = TypeDescriptor.GetProperties(obj)[member.Name];
+                string field = member.GetMySqlColumnName();
                 if (!string.IsNullOrEmpty(field))
                 {
                     // A DBNull cell leaves the property as it already was rather than setting it
