@@ -90,15 +90,8 @@ namespace KBSearch
                 // The row offset for LIMIT: page 3 with a page size of 10 gives offset 20.
                 var rowOffset = (page - 1) * PagingSize;
 
-                var searchTerms = this.SearchQuery.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                string query = "";
-
-                foreach (var term in searchTerms)
-                {
-                    query += term + " ";
-                }
                 var prms = new MysqlParameterCollection();
-                prms.Add("SearchPhrase", query);
+                prms.Add("SearchPhrase", SearchQuery);
 
                 // LIMIT takes the offset and size through string.Format because both are ints; the
                 // search phrase stays a bound parameter.
